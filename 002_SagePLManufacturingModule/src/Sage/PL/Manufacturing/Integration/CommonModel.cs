@@ -1,0 +1,8 @@
+namespace Sage.PL.Manufacturing.Integration
+{
+    public class CommonModel
+    {
+        public CommonModel()
+        { }
+    }
+}
