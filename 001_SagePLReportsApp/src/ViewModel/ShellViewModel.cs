@@ -638,7 +638,7 @@ namespace Sage.PL.Reports.App.ViewModel
 
             DialogService.ShowMessage(new DialogBox.DialogParams
             {
-                DialogButtons = DialogBox.Enum.DialogButtons.Ok,
+                DialogButtons = DialogBox.Enum.DialogButtons.OK,
                 Text = message,
                 TextAlignment = textAlignment,
                 YesButtonText = "Ok"

@@ -381,7 +381,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
             {
                 _dialogService.ShowMessage(new DialogParams
                 {
-                    DialogButtons = DialogButtons.Ok,
+                    DialogButtons = DialogButtons.OK,
                     FadeOptions = new FadeOptions { FadeTime = 2 },
                     YesButtonText = "Ok",
                     Text = LanguageManager.CommonManager.TheDocumentToBeCorrectedHasNotBeenSelected ?? ""
@@ -395,7 +395,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
             {
                 _dialogService.ShowMessage(new DialogParams
                 {
-                    DialogButtons = DialogButtons.Ok,
+                    DialogButtons = DialogButtons.OK,
                     YesButtonText = "Ok",
                     Text = LanguageManager.CommonManager.EnterTheQuantity ?? ""
                 });

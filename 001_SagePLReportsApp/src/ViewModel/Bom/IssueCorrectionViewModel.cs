@@ -277,7 +277,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
             // With BomItems null, nothing happens and no confirmation is shown.
             if (BomItems != null)
             {
-                if (_dialogSerivce.ShowDialog(new DialogParams() { DialogButtons = DialogButtons.YesOrNo, Text = LanguageManager.CommonManager.WantToCreateDocument }) == DialogResult.No)
+                if (_dialogSerivce.ShowDialog(new DialogParams() { DialogButtons = DialogButtons.YesNo, Text = LanguageManager.CommonManager.WantToCreateDocument }) == DialogResult.No)
                     return;
 
                 ProgressBarText = LanguageManager.CommonManager.TheDocumentIsBeingIssued ?? "";

@@ -1,0 +1,12 @@
+namespace Sage.PL.Reports.DialogBox.Enum
+{
+    /// <summary>
+    /// Buttons a dialog offers.
+    /// </summary>
+    public enum DialogButtons
+    {
+        OK,
+        OkCancel,
+        YesNo
+    }
+}
