@@ -550,7 +550,7 @@ namespace Sage.PL.Manufacturing.Module
 
         protected override IResult UninstallModule(IModuleInstallParams args)
         {
-            return CResult.New("Deinstalacja modułu Zarządzania Produkcją");
+            return CResult.New("Deinstalacja modułu Zarządzania Produkcją").Check(UninstallModuleRights());
         }
 
         #region Init

@@ -192,7 +192,8 @@ namespace Symfonia.Modules.Administration
 
     /// <summary>
     /// Base of a module. The host creates the module with new and drives it: Prepare, CreateDalPlugin, Install / Upgrade /
-    /// Uninstall (registering the module's system version on success), Unprepare. The base steps walk the DAL plugin's scripts.
+    /// Uninstall (registering the module's system version on success), Unprepare. The base install and upgrade steps walk the
+    /// DAL plugin's scripts; the host itself walks its end-uninstall scripts after the module's own uninstall succeeds.
     /// </summary>
     public abstract class ForteAdminModule
     {
@@ -222,7 +223,7 @@ namespace Symfonia.Modules.Administration
 
         protected virtual IResult UpgradeModule(IModuleUpgradeParams args) => Walk("ForteAdminModule.UpgradeModule", p => p.UpgradeScripts());
 
-        protected virtual IResult UninstallModule(IModuleInstallParams args) => Walk("ForteAdminModule.UninstallModule", p => p.EndUninstallScripts());
+        protected virtual IResult UninstallModule(IModuleInstallParams args) => new CResult("ForteAdminModule.UninstallModule");
 
         public IResult Prepare() => InternalPrepare();
 
@@ -244,7 +245,8 @@ namespace Symfonia.Modules.Administration
         public IResult Uninstall()
         {
             FModulesVersions.RegisteredVersions.TryGetValue(ModuleCode, out var current);
-            return Register(UninstallModule(new CModuleParams(null, current ?? At(FModulesVersions.SystemVersion))), null);
+            var result = new CResult(UninstallModule(new CModuleParams(null, current ?? At(FModulesVersions.SystemVersion))));
+            return Register(result.Error ? result : result.Check(Walk("ForteAdminModule.EndUninstall", p => p.EndUninstallScripts())), null);
         }
 
         private IRegisteredModuleVersion At(Version systemVersion) => new CRegisteredModuleVersion(ModuleCode, systemVersion);
