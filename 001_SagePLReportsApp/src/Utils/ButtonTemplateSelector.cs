@@ -7,7 +7,7 @@ namespace Sage.PL.Reports.App.Utils
 {
     /// <summary>
     /// Chooses a planned job's action button by status: start, go to, or finish the operation.
-    /// Finished jobs get EmptyView.
+    /// Completed jobs get EmptyView.
     /// </summary>
     public class ButtonTemplateSelector : ButtonTemplateSelectorBase
     {
@@ -17,16 +17,16 @@ namespace Sage.PL.Reports.App.Utils
             {
                 switch (plannedJob.JobStatus)
                 {
-                    case JobStatus.NotStarted:
+                    case JobStatus.Planned:
                         return StartOperationButton;
 
                     case JobStatus.Started:
                         return GoToOperationButton;
 
-                    case JobStatus.Tracked:
+                    case JobStatus.Stopped:
                         return FinishOperationButton;
 
-                    case JobStatus.Finished:
+                    case JobStatus.Completed:
                         return EmptyView;
                 }
             }

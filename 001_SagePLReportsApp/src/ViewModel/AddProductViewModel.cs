@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using Sage.PL.Reports.Common;
+using Sage.PL.Reports.Common.AsyncCommand;
 using Sage.PL.Reports.Common.Language.MainManager;
 using Sage.PL.Reports.DAL.PMF;
 using Sage.PL.Reports.DAL.PMF.Context;
@@ -50,6 +51,23 @@ namespace Sage.PL.Reports.App.ViewModel
         private ObservableCollection<ProductsView> _products;
 
         #endregion
+
+        public AddProductViewModel(IKeyboardServices keyboardServices, ISettingsService settingsService, ILanguageManager languageManager,
+            IBomRepository bomRepository, IOrderRepository orderRepository, IBomService bomService, IProductsRepository productsRepository)
+        {
+            KeyboardServices = keyboardServices;
+            SettingsService = settingsService;
+            LanguageManager = languageManager;
+            _bomRepository = bomRepository;
+            _orderRepository = orderRepository;
+            _bomService = bomService;
+            _productsRepository = productsRepository;
+
+            LoadedCommand = new AwaitableCommand(Loaded, false);
+            UnloadedCommand = new AwaitableCommand(Unloaded, false);
+            AddProductCommand = new AwaitableCommand(AddProduct);
+            OpenKeyboardCommand = new MyRelayCommand(x => KeyboardServices.ShowKeyboard());
+        }
 
         #region Properties
 

@@ -163,11 +163,11 @@ namespace Sage.PL.Reports.App.ViewModel
                         //Without this if they will stuck ToggleButtonIsChecked in True state.
                         case DocumentationTypeToggled.None:
                         case DocumentationTypeToggled.ForReceipt:
-                            TogglePressed(true, false, false);
+                            TogglePressed(false, true, false);
                             DocumentationTypeToggled = DocumentationTypeToggled.ForReceipt;
                             break;
                         case DocumentationTypeToggled.ForOrder:
-                            TogglePressed(false, true);
+                            TogglePressed(true, false);
                             DocumentationTypeToggled = DocumentationTypeToggled.ForOrder;
                             break;
                         case DocumentationTypeToggled.ForOperation:

@@ -8,7 +8,7 @@ using Sage.PL.Reports.Common.AsyncCommand;
 using Sage.PL.Reports.Common.Language.MainManager;
 using Sage.PL.Reports.DialogBox.Interface;
 using Sage.PL.Reports.Model.Messages;
-using Sage.PL.Reports.Module;
+using Sage.PL.Manufacturing.Module;
 using Sage.PL.Reports.App.Utils.Licence;
 using Sage.PL.Reports.Services.Interfaces;
 using Sage.PL.Reports.Services.Interfaces.Commands;
@@ -58,6 +58,34 @@ namespace Sage.PL.Reports.App.ViewModel
         public ILanguageManager LanguageManager { get; }
 
         private DispatcherTimer _pingHMF;
+
+        public LoginViewModel(ICleanerService cleanerService, INavigationService navigationService, IDialogService dialogService,
+            IViews views, ISettingsService settingsService, IShellViewModel shellViewModel, IUserPermissionService permissionService,
+            IMessenger messenger, IKeyboardServices keyboardServices, ILoginService loginService,
+            IDatabaseRepository databaseRepository, IUserRepository userRepository, ILanguageManager languageManager)
+        {
+            _cleanerService = cleanerService;
+            _navigationService = navigationService;
+            _dialogService = dialogService;
+            _views = views;
+            _settingsService = settingsService;
+            _shellViewModel = shellViewModel;
+            _permissionService = permissionService;
+            _messenger = messenger;
+            KeyboardServices = keyboardServices;
+            LoginService = loginService;
+            DatabaseRepository = databaseRepository;
+            UserRepository = userRepository;
+            LanguageManager = languageManager;
+
+            LoadedCommand = new AwaitableCommand(Loaded, false);
+            UnloadedCommand = new AwaitableCommand(Unloaded, false);
+            EnterDownCommand = new AwaitableCommand(EnterDown, false);
+            OpenKeyboardCommand = new MyRelayCommand(x => KeyboardServices.ShowKeyboard());
+            UserSelectionChangedCommand = new AwaitableCommand(UserSelectionChanged, false);
+            LoginButtonCommand = new AwaitableCommand(Login);
+            DatabaseChangedCommand = new AwaitableCommand(DatabaseChanged);
+        }
 
         /// <summary>
         /// Returning to the login screen clears the password and error flag and pauses the
@@ -164,7 +192,7 @@ namespace Sage.PL.Reports.App.ViewModel
             {
                 UserRepository.SelectedUser.WorkerPermissions = UserRepository.GetWorkerPermissions(UserRepository.SelectedUser.ID);
                 var sessionValidate = Globals.SysUserLockValidate(DatabaseRepository.SelectedDatabase?.DbConnection, IntegrationService.AppSysLockId,
-                    Module.Defs.ModuleCode, UserRepository.SelectedUser?.ERPUserID ?? 0, UserRepository.SelectedUser?.ID);
+                    Defs.ModuleCode, UserRepository.SelectedUser?.ERPUserID ?? 0, UserRepository.SelectedUser?.ID);
                 // A non-empty result means the data is locked by another session. It blocks login
                 // only when multi-session is off.
                 if (!string.IsNullOrEmpty(sessionValidate) && !_settingsService.GetSettingAllowMultiSession())
@@ -310,7 +338,7 @@ namespace Sage.PL.Reports.App.ViewModel
             {
                 SetStatusIntegrations(
                     await Task.Run(async() => Globals.SysUserLockCheck(DatabaseRepository.SelectedDatabase?.DbConnection,
-                        Module.Defs.ModuleCode,
+                        Defs.ModuleCode,
                         _navigationService.SelectedView != _views.Login ? UserRepository.SelectedUser?.ERPUserID ?? 0 : 0,
                         _navigationService.SelectedView != _views.Login ? UserRepository.SelectedUser?.ID : null,
                         bool.Parse(ConfigurationManager.AppSettings["HMFVisibility"]))));

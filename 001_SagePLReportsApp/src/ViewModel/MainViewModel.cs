@@ -93,6 +93,8 @@ namespace Sage.PL.Reports.App.ViewModel
 			// Navigate runs on a task started by Task.Factory.StartNew, not on the thread that
 			// executed the command.
 			NavigateCommand = new AwaitableCommand(x => Task.Factory.StartNew(() => Navigate(x)));
+			DocumentationCommand = new AwaitableCommand(() => Task.Factory.StartNew(() => Navigate("GetOrderDocumentationView")));
+			GetExternalButtonsCommand = new AwaitableCommand(SetButtons);
 			// Buttons are matched by CommandParameter, so these strings must stay identical to the
 			// ones set in SetButtons. Buttons with any other parameter keep their caption.
 			messenger.Register<LanguageChangedMessage>(this, (x) =>

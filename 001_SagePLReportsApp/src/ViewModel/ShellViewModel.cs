@@ -129,6 +129,58 @@ namespace Sage.PL.Reports.App.ViewModel
         private bool _licenced = false;
 
         /// <summary>
+        /// Takes the registered services, joins each command to its method and listens for the
+        /// main-menu buttons of external modules and for view changes.
+        /// </summary>
+        public ShellViewModel(ILanguageManager languageManager, ISettingsService settingsService, IKeyboardServices keyboardServices,
+            INumericKeyboardServices numericKeyboardServices, IProductLabelPrintingService productLabelPrintingService,
+            IMachineCenterRepository machineCenterRepository, IMessenger messenger, IOrderRepository orderRepository,
+            IDatabaseRepository databaseRepository, IViews views, IUserPermissionService permissionService, IModuleLoader moduleLoader,
+            ILoginService loginService, INavigationService navigationService, IBarCodesService barCodesService,
+            IPmfViewRegistry pmfViewRegistry, IUserRepository userRepository, IDialogService dialogService)
+        {
+            _languageManager = languageManager;
+            _settingsService = settingsService;
+            KeyboardServices = keyboardServices;
+            NumericKeyboardServices = numericKeyboardServices;
+            _productLabelPringingService = productLabelPrintingService;
+            _machineCenterRepository = machineCenterRepository;
+            _messenger = messenger;
+            _orderRepository = orderRepository;
+            _databaseRepository = databaseRepository;
+            _views = views;
+            _permissionService = permissionService;
+            _moduleLoader = moduleLoader;
+            _loginService = loginService;
+            NavigationService = navigationService;
+            BarCodesService = barCodesService;
+            PmfViewRegistry = pmfViewRegistry;
+            UserRepository = userRepository;
+            DialogService = dialogService;
+
+            // Log-out is refused only while a document is being created.
+            IsLogoutEnabled = true;
+
+            LoadedCommand = new AwaitableCommand(Loaded);
+            UnloadedCommand = new AwaitableCommand(Unloaded);
+            ShowInfoCommand = new AwaitableCommand(ShowInfo);
+            LogoutCommand = new MyRelayCommand(x => _loginService.Logout());
+            CodeScannedCommand = new AwaitableCommand(CodeScanned);
+            SimpleCommand = new MyRelayCommand(x => { });
+            ChangeLanguageCommand = new AwaitableCommand(ChangeLanguage);
+            SetFocusCommand = new AwaitableCommand(SetFocus, false);
+            FocusedOffCommand = new AwaitableCommand(SetBarIconToRed, false);
+            FocusedOnCommand = new AwaitableCommand(SetBarCodeIconToGreen, false);
+            MainTextBoxLoadedCommand = new AwaitableCommand(MainTextBoxLoaded, false);
+
+            _messenger.Register<AddMainButtonDescriptionMessage>(this, AddButtonMessageReceived);
+            _messenger.Register<ViewChangedMessage>(this, ViewChangedMessageReceived);
+
+            // The panel starts on the login screen.
+            NavigationService.SelectedView = _views.Login;
+        }
+
+        /// <summary>
         /// LoadedCommand
         /// </summary>
         public ICommand LoadedCommand { get; set; }
@@ -148,10 +200,21 @@ namespace Sage.PL.Reports.App.ViewModel
         /// </summary>
         public ICommand LogoutCommand { get; set; }
 
+        private ICommand _codeScannedCommand;
+
         /// <summary>
-        /// CodeScannedCommand
+        /// CodeScannedCommand; the scan field follows its replacement (SelectionViewModel blocks
+        /// scanning while a note is required).
         /// </summary>
-        public ICommand CodeScannedCommand { get; set; }
+        public ICommand CodeScannedCommand
+        {
+            get => _codeScannedCommand;
+            set
+            {
+                _codeScannedCommand = value;
+                OnPropertyChanged(nameof(CodeScannedCommand));
+            }
+        }
 
         /// <summary>
         /// SimpleCommand

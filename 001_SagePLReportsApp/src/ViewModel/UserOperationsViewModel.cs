@@ -208,7 +208,7 @@ namespace Sage.PL.Reports.App.ViewModel
                     // selected.
                     if (!UserRepository.IsPermitted<bool>(permission => permission.OperationReporting, false))
                     {
-                        _dialogService.ShowMessage(LanguageManager.CommonManager.NoAuthorizationToTeportAnOperation ??
+                        _dialogService.ShowMessage(LanguageManager.CommonManager.NoAuthorizationToReportAnOperation ??
                                                    "");
                         return Task.CompletedTask;
                     }

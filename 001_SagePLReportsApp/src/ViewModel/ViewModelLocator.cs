@@ -3,7 +3,6 @@ using CommonServiceLocator;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 
-using Sage.PL.Reports.App.Services;
 using Sage.PL.Reports.App.Utils;
 using Sage.PL.Reports.App.ViewModel.Bom;
 using Sage.PL.Reports.App.ViewModel.Grids;
@@ -127,7 +126,7 @@ namespace Sage.PL.Reports.App.ViewModel
             Register<IncomeDocumentToCorrectSelectionViewModel>();
             Register<IncomeDocumentToPrintSelectionViewModel>();
             Register<IssueCorrectionViewModel>();
-            Register<IViews, Views>();
+            Register<IViews, Utils.Views>();
             Register<ISelectionViewModel, SelectionViewModel>();
         }
 

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using GalaSoft.MvvmLight.Messaging;
-using Sage.PL.Reports.Module;
+using Sage.PL.Manufacturing.Module;
 using Sage.PL.Reports.App.ViewModel.WorkCard;
 using Sage.PL.Reports.Common;
 using Sage.PL.Reports.Common.AsyncCommand;
@@ -356,13 +356,13 @@ public class WorkCardViewModel : NotifyPropertyChanged, IViewModel
 		// The mode is set on the shared locator instance before navigation so the selection view
 		// opens in the right mode. If the locator resource is absent, navigation still happens in
 		// whatever mode was set before.
-		if((System.Windows.Application.Current.Resources["Locator"] as ViewModelLocator)?.WorkCardSelection is {} viewModel) viewModel.SelectionType = SelectionType.Machines;
+		if((System.Windows.Application.Current.Resources["Locator"] as ViewModelLocator)?.WorkCardSelection is {} viewModel) viewModel.SelectionType = SelectionType.Machine;
 		NavigationService.SetViewCommand.Execute("WorkCardSelectionView");
 		return Task.CompletedTask;
 	}
 
 	private Task GoToOperationSelection() {
-		if((System.Windows.Application.Current.Resources["Locator"] as ViewModelLocator)?.WorkCardSelection is {} viewModel) viewModel.SelectionType = SelectionType.Operations;
+		if((System.Windows.Application.Current.Resources["Locator"] as ViewModelLocator)?.WorkCardSelection is {} viewModel) viewModel.SelectionType = SelectionType.Operation;
 		NavigationService.SetViewCommand.Execute("WorkCardSelectionView");
 		NavigationService.Title = LanguageManager.CommonManager.SetOperation;
 		return Task.CompletedTask;

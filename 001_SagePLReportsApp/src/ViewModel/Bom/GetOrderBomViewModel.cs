@@ -170,7 +170,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
                 bool checkIncomDocExists = false;
                 // The setting value "1" enables this check. A missing setting or any other value
                 // skips it.
-                if (_settingsService.GetProductionSetting(Module.Defs.ParametersCheckIncomDocExists)?.Value == "1")
+                if (_settingsService.GetProductionSetting(Manufacturing.Module.Defs.ParametersCheckIncomDocExists)?.Value == "1")
                 {
                     checkIncomDocExists = true;
                 }
@@ -188,7 +188,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
                 bool checkFinishedStartedJobExist = false;
                 // The same "1" switch applies to the job check. A non-empty answer shows the text
                 // and stops the close.
-                if (_settingsService.GetProductionSetting(Module.Defs.ParametersCheckFinishedStartedJob)?.Value == "1")
+                if (_settingsService.GetProductionSetting(Manufacturing.Module.Defs.ParametersCheckFinishedStartedJob)?.Value == "1")
                 {
                     checkFinishedStartedJobExist = true;
                 }
@@ -264,6 +264,9 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
 
                 case "InventoryTrashView":
                     return _userRepository.IsPermitted<bool>(c => c.InventoryIncomeCorrection, true);
+
+                case "IncomeDocumentToPrintSelectionView":
+                    return _userRepository.IsPermitted<bool>(c => c.ProductLabelPrinting, true);
                 
                 default:
                     return false;

@@ -8,7 +8,7 @@ using System.Windows.Input;
 namespace Sage.PL.Reports.App.ViewModel.Bom
 {
     public delegate void IncomeViewDelegate(object arg);
-    public delegate void IssueCorrectionViewDelegate(object arg);
+    public delegate void IssueViewDelegate(object arg);
     public delegate void TrashViewDelegate(object arg);
     public interface IInventoryIncomeViewModel : IViewModel
     {

@@ -409,8 +409,8 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
                 Text = LanguageManager.CommonManager.WantToCreateDocument
             });
 
-            // Only Cancel stops; any other result goes on to create the document.
-            if (dialogResult == DialogResult.Cancel)
+            // Only Yes goes on to create the document; No (or closing the dialog) stops.
+            if (dialogResult != DialogResult.Yes)
                 return;
 
             ProgressBarText = LanguageManager.CommonManager.TheDocumentIsBeingIssued ?? "";

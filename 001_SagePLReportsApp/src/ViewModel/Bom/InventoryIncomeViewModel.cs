@@ -14,7 +14,7 @@ using Sage.PL.Reports.Model.Template;
 using Sage.PL.Reports.Model.User;
 using Sage.PL.Reports.Model.Utils;
 using Sage.PL.Reports.Model.WorkerPermissions;
-using Sage.PL.Reports.Module;
+using Sage.PL.Manufacturing.Module;
 using Sage.PL.Reports.Services.Interfaces;
 using Sage.PL.Reports.Services.Interfaces.Api.ModuleLoaders;
 using Sage.PL.Reports.Services.Interfaces.Api.Navigator;
@@ -430,7 +430,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
                 return;
             }
 
-            if (OrderRepository.SelectedOrder.OrderStatus == OrderStatus.NeverStarted)
+            if (OrderRepository.SelectedOrder.OrderStatus == OrderStatus.NotStarted)
             {
                 _dialogService.ShowMessage(LanguageManager.CommonManager.AJobThatHasNotBeenStartedCannotBeCompleted ?? "");
                 return;

@@ -7,6 +7,7 @@ using Sage.PL.Reports.Common;
 using Sage.PL.Reports.Common.AsyncCommand;
 using Sage.PL.Reports.Common.Language.MainManager;
 using Sage.PL.Reports.Common.PaginationBase;
+using Sage.PL.Reports.Common.PaginationBase.Commands;
 using Sage.PL.Reports.DialogBox.Enum;
 using Sage.PL.Reports.DialogBox.Interface;
 using Sage.PL.Reports.Keyboard.Interfaces;
@@ -94,6 +95,45 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
     public IssueViewDelegate BeforeLoaded { get; set; }
     public IssueViewDelegate AfterLoaded { get; set; }
 
+    public InventoryIssueViewModel(IBomService bomService, IBomRepository bomRepository, INumericKeyboardServices numericKeyboardServices,
+      IKeyboardServices keyboardServices, INavigationService navigationService, IPmfViewRegistry pmfViewRegistry,
+      IUserRepository usersRepository, IDialogService dialogService, ISettingsService settingsService,
+      Services.Interfaces.Api.ModuleLoaders.IServiceLoader serviceLoader, IOrderRepository orderRepository, ILanguageManager languageManager)
+    {
+      _bomService = bomService;
+      _bomRepository = bomRepository;
+      _numericKeyboardServices = numericKeyboardServices;
+      _keyboardServices = keyboardServices;
+      _navigationService = navigationService;
+      _pmfViewRegistry = pmfViewRegistry;
+      _usersRepository = usersRepository;
+      _dialogSerivce = dialogService;
+      _settingsService = settingsService;
+      _serviceLoader = serviceLoader;
+      OrderRepository = orderRepository;
+      LanguageManager = languageManager;
+      NextPageCommand = new NextPageCommand(this);
+      PreviousPageCommand = new PreviousPageCommand(this);
+      AddItemCommand = new AwaitableCommand(ShowProductsDialog);
+      UnloadedCommand = new AwaitableCommand(Unloaded, false);
+      ChangeDeliveriesCommand = new AwaitableCommand(DeliveryButtonPressed);
+      LoadedCommand = new AwaitableCommand(Loaded, false);
+      SelectDeliveryCommand = new AwaitableCommand(SelectDelivery);
+      SelectInventoryCommand = new AwaitableCommand(SelectInventory);
+      AddSetCommand = new AwaitableCommand(() => AddSet(null), AddSetCanExecuted);
+      FillBomCommand = new AwaitableCommand(() => FillBom(null), FillBomCanExecuted);
+      InventoryButtonCommand = new AwaitableCommand(InventoryStateButtonPressed);
+      MinusUnitQTYCommand = new AwaitableCommand(MinusUnitQty, false);
+      AddUnitQTYCommand = new AwaitableCommand(AddUnitQty, false);
+      MakeInventoryDocCommand = new AwaitableCommand(MakeIssueDoc);
+      ShowNumericKeyBoardCommand = new AwaitableCommand(numericKeyboardServices.ReverseVisibility);
+      // The item is passed on, so the guard is checked at the call.
+      SelectBomItemCommand = new AwaitableCommand(x => SelectBomItemCanExecuted(x) ? SelectBomItem(x) : Task.CompletedTask);
+      SelectPageForBomItemCommand = new AwaitableCommand(FindPageForBomItem);
+      OpenKeyboardCommand = new MyRelayCommand(x => _keyboardServices.ShowKeyboard());
+      ChangedSortTypeCommand = new AwaitableCommand(ChangedSortType);
+    }
+
 
     private Task Loaded(object arg)
     {
@@ -120,10 +160,10 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
         {
           switch (_settingsService.GetSettingResolution())
           {
-            case Resolution._16x9:
+            case Resolution.Ratio16_9:
               ViewManger = new ViewManger16x9();
               break;
-            case Resolution._4x3:
+            case Resolution.Ratio4_3:
               ViewManger = new ViewManager4x3();
               break;
           }
@@ -255,6 +295,12 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
 
 
 
+      // Checked before the screen is locked below, so returning here leaves it usable.
+      if (OrderRepository.SelectedOrder.BomItems == null)
+      {
+        _dialogSerivce.ShowMessage(LanguageManager.CommonManager.NoProductsAreIndicated);
+        return;
+      }
       ProgressBarText = LanguageManager.CommonManager.TheDocumentIsBeingIssued ?? "";
       ProgressBarVisibility = Visibility.Visible;
       var svm = _serviceLoader.ResolveType<IShellViewModel>();
@@ -271,11 +317,6 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
         SelectedItem.QuantityToRelease = SelectedItem.Deliveries.Sum(c => c.QuantityToRelease);
       }
 
-      if (OrderRepository.SelectedOrder.BomItems == null)
-      {
-        _dialogSerivce.ShowMessage(LanguageManager.CommonManager.NoProductsAreIndicated);
-        return;
-      }
       #region Wydaj dokument 16-D \ 24-RW
 
       // The document is built off the UI thread so the progress bar can render. The service result

@@ -129,6 +129,21 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
             SelectInventoryCommand = new AwaitableCommand(SelectInventory);
             AddQtyCommand = new AwaitableCommand(AddQty);
             MinusQtyCommand = new AwaitableCommand(MinusQty);
+            // As on the issue screen, one delivery of the selected line is marked at a time.
+            SelectDeliveryCommand = new AwaitableCommand(x =>
+            {
+                if (x is Model.ErpObjects.Delivery delivery && SelectedItem?.Deliveries != null)
+                {
+                    foreach (var selectedItemDelivery in SelectedItem.Deliveries)
+                    {
+                        selectedItemDelivery.IsSelected = false;
+                    }
+
+                    delivery.IsSelected = true;
+                }
+
+                return Task.CompletedTask;
+            });
             ViewList = new System.Windows.Data.CollectionViewSource()
             {
                 Source = new ObservableCollection<Reports.Model.Bom.BomItem>()
@@ -158,10 +173,10 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
                 {
                     switch (SettingsService.GetSettingResolution())
                     {
-                        case Resolution.DEFAULT:
+                        case Resolution.Ratio16_9:
                             ViewManger = new ViewManger16x9();
                             break;
-                        case Resolution.LOW:
+                        case Resolution.Ratio4_3:
                             ViewManger = new ViewManager4x3();
                             break;
                     }

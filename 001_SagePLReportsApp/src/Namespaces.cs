@@ -1,0 +1,17 @@
+// Namespaces that the panel's view models import (InventoryIssueViewModel, UserOperationsViewModel,
+// WorkCardSelectionViewModel) and that hold no type: what the files use from them lives elsewhere.
+namespace Sage.PL.Reports.App.ViewModel.ViewModel
+{
+}
+
+namespace Sage.PL.Common.ErrorHandler
+{
+}
+
+namespace Sage.PL.Reports.Services.Api.Navigator
+{
+}
+
+namespace Sage.PL.Reports.Services.Settings
+{
+}
