@@ -78,7 +78,14 @@ namespace Sage.PL.Reports.App.Utils.Licence
                 case LicenceEventType.NoLicence:
                     return "Nie istnieje aktywna licencja odpowiadająca modułowi " + Defs.ModuleCode + ".";
                 case LicenceEventType.Expired:
+                case LicenceEventType.UserActicationExpired:
                     return "Aktywna licencja odpowiadająca modułowi " + Defs.ModuleCode + " wygasła.";
+                case LicenceEventType.Unknown:
+                case LicenceEventType.LogonLimitExceeded:
+                case LicenceEventType.UsersLimitExceeded:
+                case LicenceEventType.UserWithoutRight:
+                case LicenceEventType.LockingError:
+                    return "Licencja modułu " + Defs.ModuleCode + " nie pozwala na pracę: " + status + ".";
                 default:
                     return null;
             }
