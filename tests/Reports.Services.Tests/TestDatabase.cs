@@ -15,6 +15,9 @@ using Sage.PL.Reports.Model.User;
 using Sage.PL.Reports.Model.WorkerPermissions;
 using Sage.PL.Reports.Services.Services.Database;
 
+// Effort makes its row types at run time, and Mono's type builder fails when two tests do so at once.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Reports.Services.Tests
 {
     /// <summary>
