@@ -1,5 +1,5 @@
 // Namespaces that the panel's view models import (InventoryIssueViewModel, UserOperationsViewModel,
-// WorkCardSelectionViewModel) and that hold no type: what the files use from them lives elsewhere.
+// WorkCardSelectionViewModel, ShellViewModel) and that hold no type: what the files use from them lives elsewhere.
 namespace Sage.PL.Reports.App.ViewModel.ViewModel
 {
 }
@@ -13,5 +13,13 @@ namespace Sage.PL.Reports.Services.Api.Navigator
 }
 
 namespace Sage.PL.Reports.Services.Settings
+{
+}
+
+namespace Sage.PL.Reports.Services.Interfaces.Messages
+{
+}
+
+namespace Sage.PL.Reports.Services.Interfaces.Scanning
 {
 }

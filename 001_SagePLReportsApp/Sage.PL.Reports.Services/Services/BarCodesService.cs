@@ -8,9 +8,7 @@ using Sage.PL.Reports.Common;
 using Sage.PL.Reports.Common.AsyncCommand;
 using Sage.PL.Reports.Model.Messages;
 using Sage.PL.Reports.Services.Interfaces;
-using Sage.PL.Reports.Services.Interfaces.Messages;
 using Sage.PL.Reports.Services.Interfaces.Navigation;
-using Sage.PL.Reports.Services.Interfaces.Scanning;
 
 namespace Sage.PL.Reports.Services.Services
 {
@@ -59,30 +57,25 @@ namespace Sage.PL.Reports.Services.Services
         {
             ScannedText = string.Empty;
             code = code?.Trim();
-            if (string.IsNullOrEmpty(code))
+
+            // Without a logged-in worker there is no work card to show.
+            if (string.IsNullOrEmpty(code) || _navigationService.SelectedView == _views.Login)
             {
                 return;
             }
 
-            // Without a logged-in worker there is no work card to show.
-            var kind = _navigationService.SelectedView == _views.Login ? ScannedCodeKind.Ignored : ScannedCodeKind.OrderNumber;
-            if (kind == ScannedCodeKind.OrderNumber)
+            var orderViewModel = ServiceLocator.Current.GetInstance(Type.GetType(OrderViewModelTypeName, true));
+            var command = (ICommand)orderViewModel.GetType().GetProperty("SelectOrderByDocNumberCommand").GetValue(orderViewModel);
+            if (command is AwaitableCommand awaitableCommand)
             {
-                var orderViewModel = ServiceLocator.Current.GetInstance(Type.GetType(OrderViewModelTypeName, true));
-                var command = (ICommand)orderViewModel.GetType().GetProperty("SelectOrderByDocNumberCommand").GetValue(orderViewModel);
-                if (command is AwaitableCommand awaitableCommand)
-                {
-                    await awaitableCommand.ExecuteAsync(code);
-                }
-                else
-                {
-                    command.Execute(code);
-                }
-
-                _messenger.Send(new RefreshWorkCardMessage());
+                await awaitableCommand.ExecuteAsync(code);
+            }
+            else
+            {
+                command.Execute(code);
             }
 
-            _messenger.Send(new CodeScannedMessage(code, kind));
+            _messenger.Send(new RefreshWorkCardMessage());
         }
     }
 }
