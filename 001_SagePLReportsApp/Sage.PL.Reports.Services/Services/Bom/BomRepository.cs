@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data.Entity;
 using System.Linq;
+using System.Linq.Expressions;
 using Sage.PL.Reports.DAL.PMF.Context;
 using Sage.PL.Reports.Model;
 using Sage.PL.Reports.Model.Bom;
@@ -73,10 +75,7 @@ namespace Sage.PL.Reports.Services.Services.Bom
         {
             using (var context = _databaseRepository.GetDbContext())
             {
-                return new ObservableCollection<InventoryDocumentDTO>(context.InventoryDocuments.AsNoTracking()
-                    .Where(d => d.OrderID == order.ID && d.HeaderID != null &&
-                                (d.StockDocKind == StockDocKind.InventoryRW256 || d.StockDocKind == StockDocKind.SD_WY))
-                    .OrderBy(d => d.ID).ToList().Select(ToDto));
+                return Lines(context, d => d.OrderID == order.ID && (d.StockDocKind == StockDocKind.InventoryRW256 || d.StockDocKind == StockDocKind.SD_WY));
             }
         }
 
@@ -94,9 +93,18 @@ namespace Sage.PL.Reports.Services.Services.Bom
         }
 
         /// <summary>
+        /// The lines (not the headers) of the panel's records of stock documents that the filter takes, in order.
+        /// </summary>
+        internal static ObservableCollection<InventoryDocumentDTO> Lines(PMFContext context, Expression<Func<InventoryDocument, bool>> filter)
+        {
+            return new ObservableCollection<InventoryDocumentDTO>(context.InventoryDocuments.AsNoTracking()
+                .Where(d => d.HeaderID != null).Where(filter).OrderBy(d => d.ID).ToList().Select(ToDto));
+        }
+
+        /// <summary>
         /// A line of the panel's record of a stock document as the screens list it.
         /// </summary>
-        internal static InventoryDocumentDTO ToDto(InventoryDocument line)
+        private static InventoryDocumentDTO ToDto(InventoryDocument line)
         {
             return new InventoryDocumentDTO
             {

@@ -244,8 +244,7 @@ namespace Sage.PL.Reports.Services.Services.Bom
         {
             using (var context = _databaseRepository.GetDbContext())
             {
-                return new ObservableCollection<InventoryDocumentDTO>(context.InventoryDocuments.AsNoTracking()
-                    .Where(d => d.HeaderID != null).Where(filter).OrderBy(d => d.ID).ToList().Select(BomRepository.ToDto));
+                return BomRepository.Lines(context, filter);
             }
         }
 
