@@ -494,8 +494,7 @@ namespace Sage.PL.Reports.App.ViewModel
                     return;
                 }
 
-                // Any exception from the licence check lands here, including one thrown by the
-                // blocking .Result inside CheckLicence, and forces the unlicensed path in the
+                // Any exception from the licence check lands here and forces the unlicensed path in the
                 // second phase.
                 try
                 {
@@ -975,8 +974,8 @@ namespace Sage.PL.Reports.App.ViewModel
         {
             LoadingLabel = _languageManager.CommonManager.LicenceChecking;
 
-            // .Result blocks the calling thread until the check finishes, and a failure reaches
-            // the caller as an AggregateException.
+            // The check runs on the calling thread, so .Result does not wait on the UI thread, and
+            // a failure reaches the caller as thrown.
             _licenced = AppGlobals.CheckLicence(_databaseRepository.SelectedDatabase, DialogService, RegistrationDatabase.BootstrapperPmf).Result;
 
             if (_licenced)

@@ -30,28 +30,26 @@ namespace Sage.PL.Reports.App.Utils.Licence
         /// <summary>
         /// Asks the host's licencing for the module's licence. When it is granted the bootstrapper
         /// opens the session on <paramref name="database"/>; when it is refused the worker is told
-        /// why and the result is false.
+        /// why and the result is false. It runs on the calling thread: the refusal message waits for
+        /// the UI thread, which may be the caller waiting on the result.
         /// </summary>
         public static Task<bool> CheckLicence(Database database, IDialogService dialogService, BootstrapperPmf bootstrapper)
         {
-            return Task.Run(() =>
+            if (database == null)
             {
-                if (database == null)
-                {
-                    return false;
-                }
+                return Task.FromResult(false);
+            }
 
-                var refusal = LicenceRefusal();
-                if (refusal != null)
-                {
-                    database.Initialized = false;
-                    dialogService?.ShowMessage(refusal);
-                    return false;
-                }
+            var refusal = LicenceRefusal();
+            if (refusal != null)
+            {
+                database.Initialized = false;
+                dialogService?.ShowMessage(refusal);
+                return Task.FromResult(false);
+            }
 
-                bootstrapper.Start(database);
-                return true;
-            });
+            bootstrapper.Start(database);
+            return Task.FromResult(true);
         }
 
         /// <summary>
