@@ -4,6 +4,10 @@ using System.Threading.Tasks;
 using Sage.PL.Manufacturing.Common.GlobalIntegration;
 using Sage.PL.Manufacturing.Core;
 using Sage.PL.Manufacturing.Module;
+using Sage.PL.Reports.Services.Services;
+using Sage.PL.Reports.Services.Services.Machines;
+using Sage.PL.Reports.Services.Services.Orders;
+using Sage.PL.Reports.Services.Services.User;
 using Xunit;
 
 namespace Reports.Services.Tests
@@ -56,6 +60,21 @@ namespace Reports.Services.Tests
             Globals.SysUserUnLock(Connection, _sessionA);
 
             Assert.Equal(string.Empty, Globals.SysUserLockValidate(Connection, _sessionB, Defs.ModuleCode, 1, _db.Worker.ID));
+        }
+
+        [Fact]
+        public void Logout_FreesTheWorkerForTheOtherSession()
+        {
+            IntegrationService.AppSysLockId = _sessionA;
+            Globals.SysUserLockUpdate(Connection, 1, _sessionA, _db.Worker.ID, 0);
+            var users = new UserRepository(_db.Repository, _db.Dialogs, _db.Language);
+
+            var cleaner = new CleanerService(new OrderRepository(), new MachineCenterRepository(_db.Repository), users);
+
+            // Its last step shows the login screen, a WPF template that cannot load here.
+            Record.Exception(() => new LoginService(_db.Repository, users, cleaner, null, null).Logout());
+
+            Assert.Equal(string.Empty, Globals.SysUserLockValidate(Connection, _sessionB, Defs.ModuleCode, 2, _db.Worker.ID));
         }
 
         [Fact]

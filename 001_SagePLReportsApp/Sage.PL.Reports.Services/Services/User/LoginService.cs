@@ -1,5 +1,7 @@
 using System.Data.Entity;
 using System.Linq;
+using Sage.PL.Manufacturing.Common.GlobalIntegration;
+using Sage.PL.Manufacturing.Core;
 using Sage.PL.Reports.Services.Interfaces;
 using Sage.PL.Reports.Services.Interfaces.Database;
 using Sage.PL.Reports.Services.Interfaces.Navigation;
@@ -46,9 +48,17 @@ namespace Sage.PL.Reports.Services.Services.User
 
         public void Logout()
         {
+            // This session's lock keeps no worker, as the login screen records it with no user.
+            Globals.SysUserLockUpdate(_databaseRepository.SelectedDatabase?.DbConnection, 0, IntegrationService.AppSysLockId,
+                null, IntegrationService.HMIProcessId);
             _cleanerService.CleanAll();
             _userRepository.SelectedUser = null;
-            _navigationService.SelectedView = _views.Login;
+            ShowLogin();
         }
+
+        /// <summary>
+        /// Apart from Logout, which then runs without the screens' WPF types where they cannot load (Mono).
+        /// </summary>
+        private void ShowLogin() => _navigationService.SelectedView = _views.Login;
     }
 }
