@@ -198,6 +198,14 @@ namespace Reports.Services.Tests
         }
 
         [Fact]
+        public void CompletedFromTheOwnOperationsList_CountsAsFinishedForTheNextOperation()
+        {
+            Assert.True(_jobService.CheckIsCompleted(_db.PlannedJob));
+
+            Assert.True(_jobService.IsOperationFinished(_jobService.HasOperationPrecedesor(_db.Welding.ID).Item2.Single()));
+        }
+
+        [Fact]
         public void Permission_RefusedWithTheMessageOnlyWhenAsked()
         {
             _users.SelectedUser = _users.GetUsers().Single(u => u.Code == "W2");

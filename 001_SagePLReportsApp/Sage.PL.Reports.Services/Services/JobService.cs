@@ -94,7 +94,9 @@ namespace Sage.PL.Reports.Services.Services
         {
             using (var context = _databaseRepository.GetDbContext())
             {
-                return context.FinishedJobs.Any(j => j.OrderOperationID == orderOperationId && j.Finished);
+                // Finished by a job report, or completed from the own-operations list.
+                return context.FinishedJobs.Any(j => j.OrderOperationID == orderOperationId && j.Finished)
+                    || context.PlannedJobs.Any(j => j.OperationID == orderOperationId && j.JobStatus == JobStatus.Completed);
             }
         }
 
