@@ -64,13 +64,22 @@ namespace Reports.Services.Tests
         }
 
         [Fact]
-        public void FindOrder_LoadsTheOrderWithItsOperationsInSequence()
+        public void FindOrder_LoadsTheOrderWithItsOperationsInSequenceAndItsWarehouse()
         {
+            using (var context = _db.Context())
+            {
+                var site = context.Sites.Add(new Site { KH = { Code = "MAG" } });
+                context.SaveChanges();
+                context.Orders.Find(_db.Order.ID).SiteID = site.Id;
+                context.SaveChanges();
+            }
+
             var order = _orderService.FindOrderByDocNumber(" ZP 1/2024 ");
 
             Assert.Equal("Table", order.ProductView.ItemName);
             Assert.Equal(new[] { "Cutting", "Welding" }, order.OrderOperations.Select(p => p.Operation.OperationName));
             Assert.Same(order, order.OrderOperations[0].Order);
+            Assert.Equal("MAG", order.SelectedSite.KH.Code);
             Assert.True(_orderService.CheckStatus(order).Item1);
             Assert.Single(_orderService.GetOrdersByTypeAndNumber(1, 1));
         }

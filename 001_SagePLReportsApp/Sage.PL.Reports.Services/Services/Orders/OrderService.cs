@@ -34,7 +34,7 @@ namespace Sage.PL.Reports.Services.Services.Orders
 
         /// <summary>
         /// The order with everything the work card shows, its operations in sequence and each
-        /// pointing back to it; null when there is none.
+        /// pointing back to it, and its own warehouse chosen for receipts; null when there is none.
         /// </summary>
         internal static Order LoadOrder(PMFContext context, Expression<Func<Order, bool>> which)
         {
@@ -49,6 +49,7 @@ namespace Sage.PL.Reports.Services.Services.Orders
             {
                 order.OrderOperations.Sort((a, b) => a.Sequence.CompareTo(b.Sequence));
                 order.OrderOperations.ForEach(p => p.Order = order);
+                order.SelectedSite = context.Sites.AsNoTracking().FirstOrDefault(s => s.Id == order.SiteID);
             }
 
             return order;
