@@ -154,10 +154,10 @@ namespace Sage.PL.Reports.App.ViewModel.Selection
             // replaced below.
             ScanCommand = (AwaitableCommand)_shellViewModel.CodeScannedCommand;
 
-            // When notes are required, the list holds worker notes, the job has a nonzero
+            // When notes are required, the list's items hold worker notes, the job has a nonzero
             // QTYRotten, and the finished job's comment, freshly read from the job service, is
             // empty, then navigation, logout and scanning stay blocked until this screen unloads.
-            if (_settingsService.GetSettingRequireNotes() && ItemsSource is IEnumerable<WorkerNote> &&
+            if (_settingsService.GetSettingRequireNotes() && ItemsSource?.OfType<SelectionItem>().Any(i => i.ObjectData is WorkerNote) == true &&
                 _userRepository.SelectedUser.StartedJob.FinishedJob.QTYRotten != 0 && string.IsNullOrEmpty(_jobService.GetStartedJobWithWithFinshedJobAndPlanedJobById(_userRepository.SelectedUser.StartedJob.Id).FinishedJob.Comments))
             {
                 _shellViewModel.NaviagtionButtonsEnabled = false;
