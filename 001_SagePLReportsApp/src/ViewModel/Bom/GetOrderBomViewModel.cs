@@ -263,7 +263,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
                     return _userRepository.IsPermitted<bool>(c => c.InventoryIncomeCorrection, true);
 
                 case "InventoryTrashView":
-                    return _userRepository.IsPermitted<bool>(c => c.InventoryIncomeCorrection, true);
+                    return _userRepository.IsPermitted<bool>(c => c.InventoryTrash, true);
 
                 case "IncomeDocumentToPrintSelectionView":
                     return _userRepository.IsPermitted<bool>(c => c.ProductLabelPrinting, true);
