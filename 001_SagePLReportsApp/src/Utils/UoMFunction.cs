@@ -1,5 +1,6 @@
 using Sage.PL.Manufacturing.Core.Enums;
 using Sage.PL.Reports.Services.Interfaces.Orders;
+using System.Globalization;
 
 namespace Sage.PL.Reports.App.Utils
 {
@@ -49,9 +50,9 @@ namespace Sage.PL.Reports.App.Utils
                 }
 
                 decimal dConvert = decimal.One;
-                // Parsing follows the current culture's separators. When it fails, dConvert
-                // becomes 0 and falls back to 1 below.
-                decimal.TryParse(UoMConverter.ToString().Replace('.', ','), out dConvert);
+                // Written and read with the invariant culture, so the factor is the same under any
+                // culture's separators. When parsing fails, dConvert becomes 0 and falls back to 1 below.
+                decimal.TryParse(UoMConverter.ToString(CultureInfo.InvariantCulture), NumberStyles.Number, CultureInfo.InvariantCulture, out dConvert);
                 if (dConvert == decimal.Zero)
                 {
                     dConvert = decimal.One;
