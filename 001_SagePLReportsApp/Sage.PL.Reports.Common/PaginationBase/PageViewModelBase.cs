@@ -122,14 +122,14 @@ namespace Sage.PL.Reports.Common.PaginationBase
 
         /// <summary>
         /// Filter for ViewList: accepts an item when its position in the source falls on
-        /// CurrentPage.
+        /// CurrentPage. An item that another filter of the list has rejected stays rejected.
         /// </summary>
         public void view_Filter(object sender, FilterEventArgs e)
         {
             var source = (sender as CollectionViewSource)?.Source as IEnumerable;
             var index = IndexOf(source, e.Item);
             var first = (CurrentPage - 1) * ItemPerPage;
-            e.Accepted = index >= first && index < first + ItemPerPage;
+            e.Accepted = e.Accepted && index >= first && index < first + ItemPerPage;
         }
 
         private static int IndexOf(IEnumerable source, object item)

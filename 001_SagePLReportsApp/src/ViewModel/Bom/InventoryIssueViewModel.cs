@@ -5,6 +5,7 @@ using Sage.PL.Common.ErrorHandler;
 using Sage.PL.Reports.App.ViewModel.ViewModel;
 using Sage.PL.Reports.Common;
 using Sage.PL.Reports.Common.AsyncCommand;
+using Sage.PL.Reports.Common.ExceptionHandling;
 using Sage.PL.Reports.Common.Language.MainManager;
 using Sage.PL.Reports.Common.PaginationBase;
 using Sage.PL.Reports.Common.PaginationBase.Commands;
@@ -566,15 +567,17 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
           if (_isCardView == false)
           {
             ListViewVisibility = Visibility.Visible;
-
+            // The list layout, as SwitchView lays it out: no NoProduct entry, one page, the search filter.
+            data.RemoveAll(c => c.BomItemState == BomItemState.NoProduct);
           }
           _pmfViewRegistry.ExtraButtonOnTopBar.Visibility = Visibility.Visible;
           ViewList = new CollectionViewSource { Source = data };
           ChangeTextSearch = "";
           CurrentPage = _lastActviePage;
-          ItemPerPage = ViewManger.ItemsPerPage;
+          ItemPerPage = _isCardView ? ViewManger.ItemsPerPage : data.Count;
           TotalPages = CalculateTotalPages(OrderRepository.SelectedOrder.BomItems.Count);
           ViewList.Filter += view_Filter;
+          if (_isCardView == false) ViewList.Filter += ProductFilter;
           if (_lastActviePage == 1)
           {
             PreviousPageEnabled = false;
@@ -635,9 +638,9 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
         ViewList.Filter += view_Filter;
         NextPageCommand.CanExecute(null);
       }
-      catch
+      catch (Exception e)
       {
-
+        ExceptionHandler.Handle(e);
 
       }
       OnPropertyChanged("SelectedDelivery");
@@ -673,12 +676,15 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
         if (_isCardView == false)
         {
           ListViewVisibility = Visibility.Visible;
+          // The list layout, as SwitchView lays it out: no NoProduct entry, one page, the search filter.
+          data.RemoveAll(c => c.BomItemState == BomItemState.NoProduct);
         }
         _pmfViewRegistry.ExtraButtonOnTopBar.Visibility = Visibility.Visible;
         ChangeTextSearch = "";
         ViewList = new CollectionViewSource { Source = data };
         CurrentPage = _lastActviePage;
-        ItemPerPage = ViewManger.ItemsPerPage;
+        ItemPerPage = _isCardView ? ViewManger.ItemsPerPage : data.Count;
+        if (_isCardView == false) ViewList.Filter += ProductFilter;
         TotalPages = CalculateTotalPages(OrderRepository.SelectedOrder.BomItems.Count);
         InventoryIssueViewState = InventoryIssueViewState.ProductChoose;
 
@@ -726,11 +732,11 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
             item.QuantityToRelease = item.QuantityToRelease + 1;
             break;
           case InventoryIssueViewState.DeliveryChoose:
-            // Adds a unit only while the delivery's release quantity still differs from its
-            // ProductState. The tolerance absorbs floating-point error: ProductState 5 and
-            // QuantityToRelease 5 block the increment. The item and the delivery grow together, so
-            // the item total keeps matching the sum over its deliveries.
-            if (SelectedDelivery != null && Math.Abs(SelectedDelivery.ProductState - SelectedDelivery.QuantityToRelease) > 0.00001)
+            // Adds a unit only while the delivery's release quantity stays within its ProductState.
+            // The tolerance absorbs floating-point error: ProductState 5 and QuantityToRelease 4 allow
+            // the increment, 5 blocks it, and so does 2 with a stock of 2.5. The item and the delivery
+            // grow together, so the item total keeps matching the sum over its deliveries.
+            if (SelectedDelivery != null && SelectedDelivery.QuantityToRelease + 1 <= SelectedDelivery.ProductState + 0.00001)
             {
               item.QuantityToRelease = item.QuantityToRelease + 1;
               SelectedDelivery.QuantityToRelease = SelectedDelivery.QuantityToRelease + 1;
@@ -760,7 +766,8 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
         }
         else if (InventoryIssueViewState == InventoryIssueViewState.ProductChoose)
         {
-          item.QuantityToRelease = item.QuantityToRelease - 1;
+          // The release quantity does not go below zero.
+          item.QuantityToRelease = Math.Max(0, item.QuantityToRelease - 1);
         }
 
       }
@@ -833,9 +840,9 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
         var item = arg as BomItem;
         if (item != null)
         {
-          // The index is taken from BomItems. FindItemPage returns -1 when no page is found, and
-          // then the page is left unchanged.
-          var index = OrderRepository.SelectedOrder.BomItems.FindIndex(x => x.Id == item.Id);
+          // The index is taken from the list as shown, in its sorted order. FindItemPage returns -1
+          // when no page is found, and then the page is left unchanged.
+          var index = ViewList.View.SourceCollection.OfType<BomItem>().FindIndex(x => x.Id == item.Id);
           var page = FindItemPage(index);
           if (page != -1)
             Application.Current.Dispatcher.Invoke(() =>
@@ -857,13 +864,13 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
 
     {
       // Each call reverses the order: true sorts by ItemName ascending, false sorts descending.
-      // The source is rebuilt from the current view, so every element needs a Product.
+      // The source is rebuilt from the current view; items without a Product sort as no name.
       DirectSort = !DirectSort;
       if (DirectSort)
       {
         ViewList = new CollectionViewSource
         {
-          Source = ViewList.View.SourceCollection.Cast<BomItem>().OrderBy(x => x.Product.ItemName)
+          Source = ViewList.View.SourceCollection.Cast<BomItem>().OrderBy(x => x.Product?.ItemName)
 
         };
         ViewList.Filter += ProductFilter;
@@ -874,7 +881,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
       {
         ViewList = new CollectionViewSource
         {
-          Source = ViewList.View.SourceCollection.Cast<BomItem>().OrderByDescending(x => x.Product.ItemName)
+          Source = ViewList.View.SourceCollection.Cast<BomItem>().OrderByDescending(x => x.Product?.ItemName)
 
         };
         ViewList.Filter += ProductFilter;
@@ -902,7 +909,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
         }
         // The match is case-insensitive and can occur anywhere in the name, for example "bolt"
         // matches "STEEL BOLT M8".
-        if (product.Product.ItemName.ToUpper().Contains(ChangeTextSearch.ToUpper()))
+        if (product.Product?.ItemName?.ToUpper().Contains(ChangeTextSearch.ToUpper()) == true)
         {
           e.Accepted = true;
         }
