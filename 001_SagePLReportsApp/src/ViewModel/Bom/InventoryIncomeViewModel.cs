@@ -246,11 +246,11 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
                         return;
                     }
 
-                    // Also blocks when this receipt would push the total past the plan. See
-                    // CheckIncomeQuantity.
-                    if (CheckIncomeQuantity(tempQty, qtyProduced, _incomeQuantity, out var remainedQuantity))
+                    // Also blocks when this receipt would push the total, with what was already
+                    // received, past the plan. See CheckIncomeQuantity.
+                    if (CheckIncomeQuantity(tempQty, qtyProduced + qty, _incomeQuantity, out var remainedQuantity))
                     {
-                        _dialogService.ShowMessage($"{LanguageManager.CommonManager.TheAcceptedQuantityCannotBeGreaterThanThePlannedQuantity}\n{LanguageManager.CommonManager.RemainedQuantity} {tempQty-qtyProduced}");
+                        _dialogService.ShowMessage($"{LanguageManager.CommonManager.TheAcceptedQuantityCannotBeGreaterThanThePlannedQuantity}\n{LanguageManager.CommonManager.RemainedQuantity} {tempQty-qtyProduced-qty}");
                         return;
                     }
                 }
@@ -336,8 +336,10 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
             }
 
             var sites = _inventoryService.GetSites();
-            // Preselects the order's current site in the list shown to the worker.
-            sites.FirstOrDefault(c => c.Id == OrderRepository.SelectedOrder.SelectedSite.Id).IsSelected = true;
+            // Preselects the order's current site in the list shown to the worker, when it has one
+            // and it is listed.
+            var currentSite = sites.FirstOrDefault(c => c.Id == OrderRepository.SelectedOrder.SelectedSite?.Id);
+            if (currentSite != null) currentSite.IsSelected = true;
 
             var items = new List<SelectionItem>();
             foreach (var item in sites)

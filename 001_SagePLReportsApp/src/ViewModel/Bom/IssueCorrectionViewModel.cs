@@ -1,4 +1,5 @@
 using Sage.PL.Reports.Common.AsyncCommand;
+using Sage.PL.Reports.Common.ExceptionHandling;
 using Sage.PL.Reports.Common.ExtensionMethods;
 using Sage.PL.Reports.Common.Language.MainManager;
 using Sage.PL.Reports.Common.PaginationBase;
@@ -276,8 +277,9 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
                 SelectedItem = null;
                 ViewList.Filter += view_Filter;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                ExceptionHandler.Handle(e);
             }
 
             return Task.CompletedTask;
@@ -369,7 +371,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
             }
             else if (ViewState != InventoryIssueViewState.Inventory && SelectedItem != null)
             {
-                TotalPages = CalculateTotalPages(BomItems.Where(c => c.InventoryStates.Any(z => z.QtyCollected > 0)).Count());
+                TotalPages = CalculateTotalPages(SelectedItem.InventoryStates.Count(x => x.QtyCollected > 0));
                 // Only locations with a collected quantity above zero are offered.
                 ViewList.Source = SelectedItem.InventoryStates.Where(x => x.QtyCollected > 0).ToList();
                 _lastActviePage = CurrentPage;

@@ -60,7 +60,7 @@ namespace Sage.PL.Reports.App.Views.Bom
                     // Over twelve integer digits, the digit just before the comma is removed.
                     if (IntCount > 12)
                     {
-                        textBox.Text = number.ToString().Remove(textBox.Text.IndexOf(',') - 1, 1);
+                        textBox.Text = textBox.Text.Remove(textBox.Text.IndexOf(',') - 1, 1);
                         textBox.CaretIndex = textBox.Text.Length;
                         return;
                     }

@@ -64,7 +64,7 @@ namespace Sage.PL.Reports.App.Views.Bom
                     // A thirteenth integer digit is dropped from just before the comma.
                     if (IntCount > 12)
                     {
-                        textBox.Text = number.ToString().Remove(textBox.Text.IndexOf(',') - 1, 1);
+                        textBox.Text = textBox.Text.Remove(textBox.Text.IndexOf(',') - 1, 1);
                         textBox.CaretIndex = textBox.Text.Length;
                         return;
                     }
