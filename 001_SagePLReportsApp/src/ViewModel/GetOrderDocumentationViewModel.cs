@@ -146,14 +146,15 @@ namespace Sage.PL.Reports.App.ViewModel
 
         /// <summary>
         /// Only a boxed DocumentationTypeToggled argument is handled; anything else is ignored. The
-        /// guard checks the type already stored in DocumentationTypeToggled, not the one just
-        /// pressed, so the order or operation for the stored type must already be selected.
+        /// pressed type is stored first, so the guard checks that the order or operation it needs
+        /// is selected.
         /// </summary>
         private Task Toggle(object arg)
         {
             if (arg is DocumentationTypeToggled)
             {
                 var documentationTypeToggled = (DocumentationTypeToggled)arg;
+                DocumentationTypeToggled = documentationTypeToggled;
 
                 if (CanExecute())
                 {

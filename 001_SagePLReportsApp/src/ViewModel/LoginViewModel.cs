@@ -327,8 +327,8 @@ namespace Sage.PL.Reports.App.ViewModel
         /// The timer is stopped while the check runs, so a slow lock check cannot overlap the next
         /// tick, and it restarts afterwards. The check is skipped until the first integration
         /// initialization has finished. User ids are sent only while a view other than login is
-        /// shown; otherwise 0 and null are sent. The HMFVisibility app setting must parse as a
-        /// bool, or bool.Parse throws.
+        /// shown; otherwise 0 and null are sent. An HMFVisibility app setting that is missing or
+        /// not a bool counts as false.
         /// </summary>
         private async void PingHMF_TickAsync(object sender, EventArgs e)
         {
@@ -341,7 +341,7 @@ namespace Sage.PL.Reports.App.ViewModel
                         Defs.ModuleCode,
                         _navigationService.SelectedView != _views.Login ? UserRepository.SelectedUser?.ERPUserID ?? 0 : 0,
                         _navigationService.SelectedView != _views.Login ? UserRepository.SelectedUser?.ID : null,
-                        bool.Parse(ConfigurationManager.AppSettings["HMFVisibility"]))));
+                        bool.TryParse(ConfigurationManager.AppSettings["HMFVisibility"], out var hmfVisibility) && hmfVisibility)));
             }
             _pingHMF.Start();
         }

@@ -145,7 +145,9 @@ namespace Sage.PL.Reports.App.ViewModel
                 }
                 else if (!string.IsNullOrEmpty(SecondaryText))
                 {
-                    MakeArithmeticOperations(param);
+                    // After "=" the result stays the left operand until a new number is typed.
+                    if (!string.IsNullOrEmpty(KeyPressedServices.GetTextFromFocusedControl()))
+                        MakeArithmeticOperations(param);
 
                     SecondaryText = Result.ToString();
 

@@ -12,6 +12,7 @@ namespace Sage.PL.Reports.App.ViewModel
     using Common;
     using Common.AsyncCommand;
     using Common.EventBinding;
+    using Common.ExceptionHandling;
     using Common.Language.MainManager;
     using Common.Navigation;
     using DialogBox;
@@ -369,8 +370,9 @@ namespace Sage.PL.Reports.App.ViewModel
                     await _navigationService.SetViewCommand.ExecuteAsync("GridUserOperationsView").ConfigureAwait(true);
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                ExceptionHandler.Handle(e);
             }
         }
 
@@ -404,8 +406,10 @@ namespace Sage.PL.Reports.App.ViewModel
                 // the service order is kept within each group.
                 Jobs = jobs.OrderBy(c => c.OperationCompleted).ToObservableCollection();
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                // Runs off the UI thread; the dialog service shows the failure on the UI thread.
+                _dialogService.ShowMessage(e.Message);
             }
         }
 

@@ -123,12 +123,13 @@ namespace Sage.PL.Reports.App.ViewModel.WorkCard
 
             ViewList = new CollectionViewSource()
             {
-                Source = OrderRepository.SelectedOrder.OrderOperations.ToList(),
+                Source = OrderRepository.SelectedOrder?.OrderOperations.ToList(),
 
             };
             CurrentPage = 1;
             ItemPerPage = 15;
-            TotalPages = CalculateTotalPages(OrderRepository.SelectedOrder.OrderOperations.Count);
+            // With no order, or none found for its number, the list is empty.
+            TotalPages = CalculateTotalPages(OrderRepository.SelectedOrder?.OrderOperations.Count ?? 0);
 
             // The filter is attached only after Source and the paging values are set.
             ViewList.Filter += view_Filter;
