@@ -145,7 +145,7 @@ namespace Sage.PL.Reports.App.ViewModel
 		{
 			SetButtons();
 
-			var showBarInPageFile = System.Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments) + "ShowTaskBarInPanel";
+			var showBarInPageFile = System.IO.Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), "ShowTaskBarInPanel");
 			// Any open keyboard is closed whenever the main menu appears.
 			_keyboardServices.CloseKeyboard(null);
 

@@ -486,7 +486,7 @@ namespace Sage.PL.Reports.App.ViewModel
 
                 // With no remembered database the loading stops here, but return leaves only this
                 // lambda: process cleanup and the second phase still run with _licenced false, and
-                // that phase replaces this label with its unlicensed message.
+                // that phase shows this message again in place of its unlicensed one.
                 if (_databaseRepository.SelectedDatabase == null)
                 {
                     InterfaceEnabled = true;
@@ -570,7 +570,7 @@ namespace Sage.PL.Reports.App.ViewModel
                 }
                 else
                 {
-                    LoadingLabel = "Baza nie ma licencji PMF";
+                    LoadingLabel = _databaseRepository.SelectedDatabase == null ? _languageManager.CommonManager.ActualDatabaseNotFound : "Baza nie ma licencji PMF";
                 }
 
                 // Both switches end up on whatever the licence outcome, so the operator can pick

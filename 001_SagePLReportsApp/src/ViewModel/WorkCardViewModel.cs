@@ -9,6 +9,7 @@ using Sage.PL.Manufacturing.Module;
 using Sage.PL.Reports.App.ViewModel.WorkCard;
 using Sage.PL.Reports.Common;
 using Sage.PL.Reports.Common.AsyncCommand;
+using Sage.PL.Reports.Common.ExceptionHandling;
 using Sage.PL.Reports.Common.Language.MainManager;
 using Sage.PL.Reports.Common.Language.Message;
 using Sage.PL.Reports.DialogBox;
@@ -310,7 +311,8 @@ public class WorkCardViewModel : NotifyPropertyChanged, IViewModel
 							});
 							return Task.CompletedTask;
 						}
-					} catch(Exception) {
+					} catch(Exception e) {
+						ExceptionHandler.Handle(e);
 						return Task.CompletedTask;
 					}
 				}

@@ -196,10 +196,9 @@ namespace Sage.PL.Reports.App.ViewModel.Selection
 					CurrentPage = 1;
 					ViewList.Source = data.Deliveries;
 					TotalPages = CalculateTotalPages(data.Deliveries.Count());
-					// Only switched on here; a single-page delivery list leaves the previous
-					// NextPageEnabled value untouched.
-					if (TotalPages > 1)
-						NextPageEnabled = true;
+					// The paging buttons follow the delivery list, which opens on its first page.
+					NextPageEnabled = TotalPages > 1;
+					PreviousPageEnabled = false;
 					_navigationService.Title = LanguageManager.CommonManager.SelectADelivery ?? "";
 					_checkAll = false;
 				}

@@ -9,6 +9,7 @@ using Sage.PL.Reports.Common.Navigation;
 using Sage.PL.Reports.Common.PaginationBase;
 using Sage.PL.Reports.Common.PaginationBase.Commands;
 using Sage.PL.Reports.Common.AsyncCommand;
+using Sage.PL.Reports.Common.ExceptionHandling;
 using Sage.PL.Reports.Common;
 using Sage.PL.Reports.Model.Utils;
 using Sage.PL.Reports.Services.Interfaces;
@@ -178,7 +179,7 @@ namespace Sage.PL.Reports.App.ViewModel.Selection
 
         private void MakePagination()
         {
-            // Any exception here is ignored, leaving paging in whatever state it had reached.
+            // Any exception here is reported, leaving paging in whatever state it had reached.
             try
             {
                 ViewList = new CollectionViewSource();
@@ -192,8 +193,9 @@ namespace Sage.PL.Reports.App.ViewModel.Selection
                 NextPageCommand.CanExecute(null);
                 ViewList.Filter += view_Filter;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                ExceptionHandler.Handle(e);
             }
         }
 
