@@ -243,6 +243,17 @@ namespace Reports.Services.Tests
         }
 
         [Fact]
+        public void ADatabaseErrorIsRefusedWithItsMessage()
+        {
+            _db.Repository.SetDbContext(new Database("No tables", Effort.DbConnectionFactory.CreateTransient()) { Initialized = true });
+
+            var result = Make(new MakeInventoryDocumentParam(StockDocKind.InventoryReceipt, 3));
+
+            Assert.False(result.Item1.IsSuccess);
+            Assert.False(string.IsNullOrEmpty(result.Item1.MessageToUser));
+        }
+
+        [Fact]
         public void IssuingMoreThanTheStockIsRefusedByTheErpAndNothingIsRecorded()
         {
             _db.Order.BomItems = _bomRepository.GetBomItems(_db.Order.ID);

@@ -84,9 +84,11 @@ namespace Sage.PL.Reports.Services.Services.Bom
                     }
                 }
             }
-            catch (Exception e) when (e is InventoryDocumentException || e is InvalidOperationException)
+            catch (Exception e)
             {
-                // InvalidOperationException: the ERP refused the document (e.g. too little stock).
+                // The ERP refusing the document (InvalidOperationException, e.g. too little stock) and
+                // a database error alike end as a refused document, so the screen that waits for the
+                // result unlocks again and shows why.
                 return Result(false, e.Message, documents);
             }
 

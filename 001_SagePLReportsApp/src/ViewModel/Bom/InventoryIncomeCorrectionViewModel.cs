@@ -424,17 +424,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
 
             // Runs off the UI thread so the progress bar stays responsive. Item1 holds the
             // feedback and Item2 the document info.
-            Tuple<FeedbackMessage, List<object>> result;
-            try
-            {
-                result = await Task.Run(() => (Tuple<FeedbackMessage, List<object>>)BomService.MakeInventoryDocument(new MakeInventoryDocumentParam(StockDocKind.PIIntMaterialCorr, _incomeQuantity, SelectedDocument)));
-            }
-            catch (Exception e)
-            {
-                // A service that throws, for example on a database error, ends like a refused document,
-                // so the screen is unlocked again and the message says why.
-                result = Tuple.Create(new FeedbackMessage { IsSuccess = false, MessageToUser = e.Message }, new List<object>());
-            }
+            var result = await Task.Run(() => (Tuple<FeedbackMessage, List<object>>)BomService.MakeInventoryDocument(new MakeInventoryDocumentParam(StockDocKind.PIIntMaterialCorr, _incomeQuantity, SelectedDocument)));
 
             shellViewModel.NaviagtionButtonsEnabled = true;
             shellViewModel.IsLogoutEnabled = true;

@@ -288,17 +288,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
             shellViewModel.IsLogoutEnabled = false;
             // The service result is cast, so it must be a Tuple of FeedbackMessage and
             // List<object>.
-            Tuple<FeedbackMessage, List<object>> task;
-            try
-            {
-                task = await Task.Run(() => { return (Tuple<FeedbackMessage, List<object>>)BomService.MakeInventoryDocument(param); });
-            }
-            catch (Exception e)
-            {
-                // A service that throws, for example on a database error, ends like a refused document,
-                // so the screen is unlocked again and the message says why.
-                task = Tuple.Create(new FeedbackMessage { IsSuccess = false, MessageToUser = e.Message }, new List<object>());
-            }
+            var task = await Task.Run(() => { return (Tuple<FeedbackMessage, List<object>>)BomService.MakeInventoryDocument(param); });
             shellViewModel.NaviagtionButtonsEnabled = true;
             shellViewModel.IsLogoutEnabled = true;
             ProgressBarVisibility = Visibility.Collapsed;

@@ -322,20 +322,10 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
 
       // The document is built off the UI thread so the progress bar can render. The service result
       // is cast to the feedback and document-info pair.
-      Tuple<FeedbackMessage, List<object>> feedback;
-      try
+      var feedback = await Task.Run(() =>
       {
-        feedback = await Task.Run(() =>
-        {
-          return (Tuple<FeedbackMessage, List<object>>)_bomService.MakeInventoryDocument(new MakeInventoryDocumentParam(StockDocKind.InventoryRW256));
-        });
-      }
-      catch (Exception e)
-      {
-        // A service that throws, for example on a database error, ends like a refused document,
-        // so the screen is unlocked again and the message says why.
-        feedback = Tuple.Create(new FeedbackMessage { IsSuccess = false, MessageToUser = e.Message }, new List<object>());
-      }
+        return (Tuple<FeedbackMessage, List<object>>)_bomService.MakeInventoryDocument(new MakeInventoryDocumentParam(StockDocKind.InventoryRW256));
+      });
 
       ProgressBarVisibility = Visibility.Collapsed;
       // The callback and LastDocumentInfo are set only on success, but the message is shown either

@@ -253,19 +253,9 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
             // The document is created off the UI thread so the progress bar can show. Navigation
             // and logout stay disabled until the call returns, so the operator cannot leave the
             // screen mid-booking.
-            Tuple<FeedbackMessage, List<object>> result;
-            try
-            {
-                result = await Task.Run(
-                    () => (Tuple<FeedbackMessage, List<object>>)_bomService.MakeInventoryDocument(parameters)
-                );
-            }
-            catch (Exception e)
-            {
-                // A service that throws, for example on a database error, ends like a refused document,
-                // so the screen is unlocked again and the message says why.
-                result = Tuple.Create(new FeedbackMessage { IsSuccess = false, MessageToUser = e.Message }, new List<object>());
-            }
+            Tuple<FeedbackMessage, List<object>> result = await Task.Run(
+                () => (Tuple<FeedbackMessage, List<object>>)_bomService.MakeInventoryDocument(parameters)
+            );
              
 
             //---Ustawia przyciski nawigacyjne

@@ -308,17 +308,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
 
                 // This runs off the UI thread so the progress bar stays responsive. The result
                 // must be this exact Tuple type, or the cast throws.
-                Tuple<FeedbackMessage, List<object>> obj;
-                try
-                {
-                    obj = await Task.Run(() => (Tuple<FeedbackMessage, List<object>>)BomService.MakeInventoryDocument(new MakeInventoryDocumentParam(BomItems, StockDocKind.SD_WY, _documentsToCorrection)));
-                }
-                catch (Exception e)
-                {
-                    // A service that throws, for example on a database error, ends like a refused document,
-                    // so the screen is unlocked again and the message says why.
-                    obj = Tuple.Create(new FeedbackMessage { IsSuccess = false, MessageToUser = e.Message }, new List<object>());
-                }
+                Tuple<FeedbackMessage, List<object>> obj = await Task.Run(() => (Tuple<FeedbackMessage, List<object>>)BomService.MakeInventoryDocument(new MakeInventoryDocumentParam(BomItems, StockDocKind.SD_WY, _documentsToCorrection)));
                 ProgressBarVisibility = Visibility.Collapsed;
 
                 if (obj.Item1.IsSuccess)
