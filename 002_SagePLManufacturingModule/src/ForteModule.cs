@@ -328,7 +328,7 @@ namespace Sage.PL.Manufacturing.Module
                 // Tworzy listę z operacjami do grupy uprawnień
                 var listOperation = new List<IOperation>();
 
-                var op1 = new COperation(Defs.ModuleCode + "PLANNING_REPORTSPLAN", "Menu: Planowanie w panelu meldunkowym", "Menu: Planowanie w panelu meldunkowym");
+                var op1 = new COperation(Defs.ModuleCode + Defs.MenuPlanningReports, "Menu: Planowanie w panelu meldunkowym", "Menu: Planowanie w panelu meldunkowym");
                 listOperation.Add(op1);
 
                 // Aktualizacja grupy uprawnień
@@ -1032,7 +1032,7 @@ namespace Sage.PL.Manufacturing.Module
             CResult result = new CResult(functionName);
             try
             {
-                if (result.Check(FModulesVersions.ReportModuleState("PZF", RegisteredModuleState.Working)).Error)
+                if (result.Check(FModulesVersions.ReportModuleState(ModuleCode, RegisteredModuleState.Working)).Error)
                     return result;
             }
             catch (Exception e)
