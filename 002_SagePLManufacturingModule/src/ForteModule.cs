@@ -489,10 +489,7 @@ namespace Sage.PL.Manufacturing.Module
 
                 foreach (DictionaryEntry entry in resourceSet)
                 {
-                    string resourceKey = entry.Key.ToString();
-                    object resource = entry.Value;
-
-                    string[] sqlBatches = resource.ToString().Split(new[] { "GO" }, StringSplitOptions.None);
+                    string[] sqlBatches = entry.Value.ToString().Split(new[] { "GO" }, StringSplitOptions.None);
 
                     using (SqlCommand cmd = new SqlCommand())
                     {

@@ -19,7 +19,7 @@ namespace Sage.PL.Manufacturing.Module
             FEKOperations.GetOperation(Defs.ModuleCode + code, out operation);
             var isEdit = false;
             if (operation != null)
-                FOPermissions.VerifyAccess(userId, out isEdit, new IIdentifier[1] { operation.Id });
+                FOPermissions.VerifyAccess(userId, out isEdit, new[] { operation.Id });
             return isEdit;
         }
     }

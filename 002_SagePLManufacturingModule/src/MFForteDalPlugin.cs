@@ -38,7 +38,7 @@ namespace Sage.PL.Manufacturing.Module
         /// </summary>
         public SqlConnection GetSAConnection => new SqlConnection(new SqlConnectionStringBuilder(SAConnection.ConnectionString){Password = SAPwd.ToString()}.ConnectionString);
 
-        protected override System.Resources.ResourceManager UpgradeResourceManager => Sage.PL.Manufacturing.Module.Resources.Upgrade.Upgrade.ResourceManager;
+        protected override ResourceManager UpgradeResourceManager => Resources.Upgrade.Upgrade.ResourceManager;
 
         protected override ResourceManager EndUninstallResourceManager => Resources.Uninstall.EndUninstallResource.ResourceManager;
     }
