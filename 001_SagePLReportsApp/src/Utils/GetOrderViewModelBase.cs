@@ -258,16 +258,16 @@ namespace Sage.PL.Reports.App.Utils
             var selections = FoundOrders.Select(c => new SelectionItem(c.DocNumber, c, false)).ToList();
             // Captured here so the lambda returns the view that was current before navigating, not
             // whatever SelectedView holds later.
-            var tempData = _navigationService.SelectedView;
+            var previousView = _navigationService.SelectedView;
 
-            var lOrder = await _navigationService.ShowSelectionView<Order>(new SelectionParam(_ => tempData)
+            var result = await _navigationService.ShowSelectionView<Order>(new SelectionParam(_ => previousView)
             {
                 FirstColumn = 0,
                 ItemSource = selections
             }, true, true);
 
             // Any result that is not an Order leaves the text unchanged.
-            if (lOrder is Order selectedOrder)
+            if (result is Order selectedOrder)
             {
                 OrderText = selectedOrder.DocNumber;
             }
