@@ -37,9 +37,9 @@ namespace Sage.PL.Reports.App.Views.Bom
         {
             if (e.OldValue is BomItem oldValueBomItem)
             {
-                if (double.TryParse(QtyToCorrectionTextBox.Text, out double x))
+                if (double.TryParse(QtyToCorrectionTextBox.Text, out double quantity))
                 {
-                    oldValueBomItem.QtyToCorrection = x;
+                    oldValueBomItem.QtyToCorrection = quantity;
                 }
             }
             QtyToCorrectionTextBox.Focus();

@@ -90,9 +90,9 @@ namespace Sage.PL.Reports.App.Views.Grids
         {
             if (e.OldValue is BomItem oldValueBomItem)
             {
-                if (double.TryParse(QtyToReleaseTextBox.Text, out double x))
+                if (double.TryParse(QtyToReleaseTextBox.Text, out double quantity))
                 {
-                    oldValueBomItem.QuantityToRelease = x;
+                    oldValueBomItem.QuantityToRelease = quantity;
                 }
             }
             QtyToReleaseTextBox.Focus();
