@@ -49,12 +49,12 @@ namespace Sage.PL.Reports.App.Views.Bom
                 {
                     // For "12,34567" there are five decimals and two integer digits; the decimals
                     // are cut to four.
-                    int CommaCount = textBox.Text.Substring(textBox.Text.IndexOf(',') + 1).Count();
-                    int IntCount = textBox.Text.Length - 1 - CommaCount;
+                    int DecimalCount = textBox.Text.Substring(textBox.Text.IndexOf(',') + 1).Count();
+                    int IntCount = textBox.Text.Length - 1 - DecimalCount;
 
-                    if (CommaCount > 4)
+                    if (DecimalCount > 4)
                     {
-                        textBox.Text = number.ToString().Substring(0, number.ToString().Length - (CommaCount - 4));
+                        textBox.Text = number.ToString().Substring(0, number.ToString().Length - (DecimalCount - 4));
                         textBox.CaretIndex = textBox.Text.Length;
                     }
                     // Over twelve integer digits, the digit just before the comma is removed.

@@ -49,16 +49,16 @@ namespace Sage.PL.Reports.App.Views.Bom
             {
                 if (textBox.Text.Contains(","))
                 {
-                    // CommaCount is the number of decimals and IntCount the digits before the
+                    // DecimalCount is the number of decimals and IntCount the digits before the
                     // comma: "123,456789" gives 6 and 3.
-                    int CommaCount = textBox.Text.Substring(textBox.Text.IndexOf(',') + 1).Count();
-                    int IntCount = textBox.Text.Length - 1 - CommaCount;
+                    int DecimalCount = textBox.Text.Substring(textBox.Text.IndexOf(',') + 1).Count();
+                    int IntCount = textBox.Text.Length - 1 - DecimalCount;
 
                     // Extra decimals are cut from the formatted value: "123,456789" becomes
                     // "123,4567".
-                    if (CommaCount > 4)
+                    if (DecimalCount > 4)
                     {
-                        textBox.Text = number.ToString().Substring(0, number.ToString().Length - (CommaCount - 4));
+                        textBox.Text = number.ToString().Substring(0, number.ToString().Length - (DecimalCount - 4));
                         textBox.CaretIndex = textBox.Text.Length;
                     }
                     // A thirteenth integer digit is dropped from just before the comma.

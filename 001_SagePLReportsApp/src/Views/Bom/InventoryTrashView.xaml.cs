@@ -44,13 +44,13 @@ namespace Sage.PL.Reports.App.Views.Bom
                 // Only the four-decimal limit applies here; integer length is not capped.
                 if (number.ToString().Contains(","))
                 {
-                    int commaCount = textBox.Text.Substring(textBox.Text.IndexOf(',') + 1).Count();
+                    int decimalCount = textBox.Text.Substring(textBox.Text.IndexOf(',') + 1).Count();
 
-                    if (commaCount > 4)
+                    if (decimalCount > 4)
                     {
                         // "5,123456" becomes "5,1234"; the return follows because the new Text
                         // re-raises this handler.
-                        textBox.Text = number.ToString().Substring(0, number.ToString().Length - (commaCount - 4));
+                        textBox.Text = number.ToString().Substring(0, number.ToString().Length - (decimalCount - 4));
                         textBox.CaretIndex = textBox.Text.Length;
                         return;
                     }

@@ -124,10 +124,10 @@ namespace Sage.PL.Reports.App.Views.Bom
                     {
                         // Counts decimals after the comma; more than four are cut, so "2,50001"
                         // becomes "2,5000".
-                        int CommaCount = textBox.Text.Substring(textBox.Text.IndexOf(',') + 1).Count();
-                        if (CommaCount > 4)
+                        int DecimalCount = textBox.Text.Substring(textBox.Text.IndexOf(',') + 1).Count();
+                        if (DecimalCount > 4)
                         {
-                            textBox.Text = number.ToString().Substring(0, number.ToString().Length - (CommaCount - 4));
+                            textBox.Text = number.ToString().Substring(0, number.ToString().Length - (DecimalCount - 4));
                             textBox.CaretIndex = textBox.Text.Length;
                             return;
                         }

@@ -66,10 +66,10 @@ namespace Sage.PL.Reports.App.Views.Grids
                     {
                         // Digits after the comma: "1,23456" gives 5, so one is cut, leaving
                         // "1,2345".
-                        int CommaCount = textBox.Text.Substring(textBox.Text.IndexOf(',') + 1).Count();
-                        if (CommaCount > 4)
+                        int DecimalCount = textBox.Text.Substring(textBox.Text.IndexOf(',') + 1).Count();
+                        if (DecimalCount > 4)
                         {
-                            textBox.Text = number.ToString().Substring(0, number.ToString().Length - (CommaCount - 4));
+                            textBox.Text = number.ToString().Substring(0, number.ToString().Length - (DecimalCount - 4));
                             textBox.CaretIndex = textBox.Text.Length;
                             return;
                         }
