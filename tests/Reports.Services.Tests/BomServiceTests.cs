@@ -13,6 +13,7 @@ using Sage.PL.Reports.Model.Documentation;
 using Sage.PL.Reports.Model.ErpObjects;
 using Sage.PL.Reports.Model.ProductionSettings;
 using Sage.PL.Reports.Model.Template;
+using Sage.PL.Reports.Model.Utils.Enum;
 using Sage.PL.Reports.Services.Services;
 using Sage.PL.Reports.Services.Services.Bom;
 using Sage.PL.Reports.Services.Services.Orders;
@@ -119,7 +120,7 @@ namespace Reports.Services.Tests
             {
                 // The sum that the receipt screen compares with the planned quantity.
                 Assert.Equal(3, context.InventoryDocuments.Where(c => c.OrderID == _db.Order.ID &&
-                    c.StockDocKind == StockDocKind.InventoryReceipt && c.Status == 100).Sum(c => c.QTY).GetValueOrDefault());
+                    c.StockDocKind == StockDocKind.InventoryReceipt && c.Status == (int)InventoryDocumentStatus.Approved).Sum(c => c.QTY).GetValueOrDefault());
             }
 
             Assert.Equal(3, StockDocuments.GetDeliveries(_db.Order.ItemID, _site.KH.Code).Sum(d => d.Value));
