@@ -23,3 +23,11 @@ namespace Sage.PL.Reports.Services.Interfaces.Messages
 namespace Sage.PL.Reports.Services.Interfaces.Scanning
 {
 }
+
+namespace Sage.PL.Reports.Core.Drivers.Barcodes
+{
+}
+
+namespace Sage.PL.Reports.Core.Drivers.Scaners
+{
+}
