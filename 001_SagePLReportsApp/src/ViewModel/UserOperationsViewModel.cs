@@ -65,9 +65,9 @@ namespace Sage.PL.Reports.App.ViewModel
         /// </summary>
         private Visibility _plannedVisibility;
 
-        private Visibility _startedStarted;
+        private Visibility _startedVisibility;
 
-        private Visibility _stoppedStopped;
+        private Visibility _stoppedVisibility;
 
         private Visibility _finishedVisibility;
 
@@ -321,16 +321,16 @@ namespace Sage.PL.Reports.App.ViewModel
                         visibility = _plannedVisibility;
                         break;
                     case JobStatus.Started:
-                        _startedStarted = _startedStarted == Visibility.Collapsed
+                        _startedVisibility = _startedVisibility == Visibility.Collapsed
                             ? Visibility.Visible
                             : Visibility.Collapsed;
-                        visibility = _startedStarted;
+                        visibility = _startedVisibility;
                         break;
                     case JobStatus.Stopped:
-                        _stoppedStopped = _stoppedStopped == Visibility.Collapsed
+                        _stoppedVisibility = _stoppedVisibility == Visibility.Collapsed
                             ? Visibility.Visible
                             : Visibility.Collapsed;
-                        visibility = _stoppedStopped;
+                        visibility = _stoppedVisibility;
                         break;
                     case JobStatus.Completed:
                         _finishedVisibility = _finishedVisibility == Visibility.Collapsed
@@ -390,8 +390,8 @@ namespace Sage.PL.Reports.App.ViewModel
                 // refresh.
                 _finishedVisibility = Visibility.Visible;
                 _plannedVisibility = Visibility.Visible;
-                _startedStarted = Visibility.Visible;
-                _stoppedStopped = Visibility.Visible;
+                _startedVisibility = Visibility.Visible;
+                _stoppedVisibility = Visibility.Visible;
                 ICollection<PlannedJob> jobs = GetOperationsFromDb();
 
                 foreach (PlannedJob plannedJob in jobs)
