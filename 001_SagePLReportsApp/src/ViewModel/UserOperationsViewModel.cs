@@ -79,12 +79,12 @@ namespace Sage.PL.Reports.App.ViewModel
             IOrderRepository orderRepository,
             INavigationService navigationService, IMachineCenterRepository machineCenterRepository,
             IOrderService orderService,
-            INumericKeyboardServices numericKeyboardViewModel, ILanguageManager languageManager,
+            INumericKeyboardServices numericKeyboardServices, ILanguageManager languageManager,
             IDialogService dialogService, IPmfViewRegistry pmfViewRegistry)
         {
             _navigationService = navigationService;
             _orderRepository = orderRepository;
-            NumericKeyboardViewModel = numericKeyboardViewModel;
+            NumericKeyboardServices = numericKeyboardServices;
             LanguageManager = languageManager;
             _jobService = jobService;
             _machineCenterRepository = machineCenterRepository;
@@ -133,7 +133,7 @@ namespace Sage.PL.Reports.App.ViewModel
 
         public ILanguageManager LanguageManager { get; }
 
-        public INumericKeyboardServices NumericKeyboardViewModel { get; }
+        public INumericKeyboardServices NumericKeyboardServices { get; }
 
         public ObservableCollection<PlannedJob> Jobs
         {
