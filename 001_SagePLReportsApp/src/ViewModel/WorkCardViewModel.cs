@@ -371,11 +371,11 @@ public class WorkCardViewModel : NotifyPropertyChanged, IViewModel
 	}
 
 	private Task CheckOperationState() {
-		var order = OrderRepository.SelectedOperation;
-		if(order != null) {
+		var operation = OrderRepository.SelectedOperation;
+		if(operation != null) {
 			// Unlike Loaded, this refreshes job states for every machine in the collection. The
 			// comments are rebuilt because they include the operation's line comment.
-			_jobService.GetJobStatesOnMachinesInOperation(UserRepository.SelectedUser.ID, order.ID, MachineCenterRepository.MergedMachinesCollection);
+			_jobService.GetJobStatesOnMachinesInOperation(UserRepository.SelectedUser.ID, operation.ID, MachineCenterRepository.MergedMachinesCollection);
 			_commentsMessage = GetComments(out var hasComments);
 			HasComments = hasComments;
 		}
