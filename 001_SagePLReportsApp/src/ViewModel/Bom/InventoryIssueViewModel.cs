@@ -61,7 +61,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
     private readonly Services.Interfaces.Api.ModuleLoaders.IServiceLoader _serviceLoader;
     private BomItem _selectedItem;
     private IViewManager _viewManger;
-    private InventoryIssueViewState _isInventoryStateMode;
+    private InventoryIssueViewState _inventoryIssueViewState;
     private Visibility _pageNextItem;
     private Visibility _progressBarVisibility;
     private string _progressBarText;
@@ -371,10 +371,10 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
 
     public InventoryIssueViewState InventoryIssueViewState
     {
-      get { return _isInventoryStateMode; }
+      get { return _inventoryIssueViewState; }
       set
       {
-        _isInventoryStateMode = value;
+        _inventoryIssueViewState = value;
         OnPropertyChanged("InventoryIssueViewState");
       }
     }
