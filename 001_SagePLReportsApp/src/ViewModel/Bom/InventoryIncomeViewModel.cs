@@ -133,7 +133,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
             try
             {
                 ProgressBarVisibility = Visibility.Collapsed;
-                if (_userRepository.IsPermitted((FinishOrder) => FinishOrder.FinishOrder, false))
+                if (_userRepository.IsPermitted((permission) => permission.FinishOrder, false))
                 {
                     _pmfViewRegistry.ExtraButtonOnTopBar = new ButtonDescription
                     {
@@ -231,7 +231,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
                 {
                     var context = _databaseRepository.GetDbContext();
                     var qtyProduced = OrderRepository.SelectedOrder.QtyProduced.GetValueOrDefault();
-                    var tempQty = OrderRepository.SelectedOrder.QTYPlanned.GetValueOrDefault();
+                    var qtyPlanned = OrderRepository.SelectedOrder.QTYPlanned.GetValueOrDefault();
                     // Sums the quantity of this order's receipt documents with status 100. An
                     // empty or null sum counts as 0.
                     var qty = context.InventoryDocuments.Where(c =>
@@ -240,7 +240,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
                         .Sum(c => c.QTY).GetValueOrDefault();
                     // Blocks receipt once produced plus already received quantity reaches or
                     // exceeds the planned quantity.
-                    if (qtyProduced + qty >= tempQty)
+                    if (qtyProduced + qty >= qtyPlanned)
                     {
                         _dialogService.ShowMessage(LanguageManager.CommonManager.TheAcceptedQuantityCannotBeGreaterThanThePlannedQuantity ?? "");
                         return;
@@ -248,9 +248,9 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
 
                     // Also blocks when this receipt would push the total, with what was already
                     // received, past the plan. See CheckIncomeQuantity.
-                    if (CheckIncomeQuantity(tempQty, qtyProduced + qty, _incomeQuantity, out var remainedQuantity))
+                    if (CheckIncomeQuantity(qtyPlanned, qtyProduced + qty, _incomeQuantity, out var remainedQuantity))
                     {
-                        _dialogService.ShowMessage($"{LanguageManager.CommonManager.TheAcceptedQuantityCannotBeGreaterThanThePlannedQuantity}\n{LanguageManager.CommonManager.RemainedQuantity} {tempQty-qtyProduced-qty}");
+                        _dialogService.ShowMessage($"{LanguageManager.CommonManager.TheAcceptedQuantityCannotBeGreaterThanThePlannedQuantity}\n{LanguageManager.CommonManager.RemainedQuantity} {qtyPlanned-qtyProduced-qty}");
                         return;
                     }
                 }
@@ -288,19 +288,19 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
             shellViewModel.IsLogoutEnabled = false;
             // The service result is cast, so it must be a Tuple of FeedbackMessage and
             // List<object>.
-            var task = await Task.Run(() => { return (Tuple<FeedbackMessage, List<object>>)BomService.MakeInventoryDocument(param); });
+            var feedback = await Task.Run(() => { return (Tuple<FeedbackMessage, List<object>>)BomService.MakeInventoryDocument(param); });
             shellViewModel.NaviagtionButtonsEnabled = true;
             shellViewModel.IsLogoutEnabled = true;
             ProgressBarVisibility = Visibility.Collapsed;
             // The service message is shown on both success and failure.
-            _dialogService.ShowMessage(task.Item1.MessageToUser);
+            _dialogService.ShowMessage(feedback.Item1.MessageToUser);
 
-            if (task.Item1.IsSuccess)
+            if (feedback.Item1.IsSuccess)
             {
                 
                 // Must be set before printing, because QuickPrintProductLabel reads the first
                 // entry of this list.
-                LastDocumentInfo = task.Item2;
+                LastDocumentInfo = feedback.Item2;
                 AfterCreateDocument?.Invoke(LastDocumentInfo);
 
                 await QuickPrintProductLabel();
@@ -421,7 +421,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
         private async Task FinishOrder(object arg)
         {
 
-            if (!_userRepository.IsPermitted((FinishOrder) => FinishOrder.FinishOrder, true))
+            if (!_userRepository.IsPermitted((permission) => permission.FinishOrder, true))
             {
                 return;
             }
@@ -440,12 +440,12 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
             // The receipt-document check runs only when this setting is "1".
             var param = SettingsService.GetProductionSetting(Defs.ParametersCheckIncomDocExists);
 
-            bool exists = false;
+            bool checkIncomDocExists = false;
             if (param?.Value == "1")
             {
-                exists = true;
+                checkIncomDocExists = true;
             }
-            if (exists)
+            if (checkIncomDocExists)
             {
                 var result = _orderService.CheckIncomDocExists(OrderRepository.SelectedOrder.ID);
                 // A non-empty string is an error text from the service and blocks finishing.
