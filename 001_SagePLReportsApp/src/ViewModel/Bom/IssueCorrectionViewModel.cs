@@ -308,17 +308,17 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
 
                 // This runs off the UI thread so the progress bar stays responsive. The result
                 // must be this exact Tuple type, or the cast throws.
-                Tuple<FeedbackMessage, List<object>> obj = await Task.Run(() => (Tuple<FeedbackMessage, List<object>>)BomService.MakeInventoryDocument(new MakeInventoryDocumentParam(BomItems, StockDocKind.SD_WY, _documentsToCorrection)));
+                Tuple<FeedbackMessage, List<object>> feedback = await Task.Run(() => (Tuple<FeedbackMessage, List<object>>)BomService.MakeInventoryDocument(new MakeInventoryDocumentParam(BomItems, StockDocKind.SD_WY, _documentsToCorrection)));
                 ProgressBarVisibility = Visibility.Collapsed;
 
-                if (obj.Item1.IsSuccess)
+                if (feedback.Item1.IsSuccess)
                 {
-                    LastDocumentInfo = obj.Item2;
+                    LastDocumentInfo = feedback.Item2;
                     AfterCreateDocument?.Invoke(LastDocumentInfo);
                 }
 
                 // The service message is shown on both success and failure.
-                _dialogSerivce.ShowMessage(obj.Item1.MessageToUser);
+                _dialogSerivce.ShowMessage(feedback.Item1.MessageToUser);
                 appVM.NaviagtionButtonsEnabled = true;
                 appVM.IsLogoutEnabled = true;
                 // After creating the document, the screen is cleared and reloaded so the lines
