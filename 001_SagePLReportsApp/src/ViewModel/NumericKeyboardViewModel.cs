@@ -311,7 +311,7 @@ namespace Sage.PL.Reports.App.ViewModel
         /// Decimal multiplication throws OverflowException when the product is too large. Result
         /// then falls back to the first argument, which the caller passes as the left operand.
         /// </summary>
-        private void TryMultiplication(decimal secondNumber, decimal firstNumber)
+        private void TryMultiplication(decimal firstNumber, decimal secondNumber)
         {
             try
             {
@@ -319,7 +319,7 @@ namespace Sage.PL.Reports.App.ViewModel
             }
             catch (Exception e)
             {
-                Result = secondNumber;
+                Result = firstNumber;
                 System.Windows.Forms.MessageBox.Show(e.ToString() ?? "");
             }
         }
