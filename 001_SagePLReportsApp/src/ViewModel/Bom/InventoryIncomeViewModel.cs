@@ -351,11 +351,10 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
 
             if (result != null)
             {
-                var selectedSite = result;
                 if (OrderRepository.SelectedOrder.SelectedSite != null)
                     OrderRepository.SelectedOrder.SelectedSite.IsSelected = false;
                 
-                OrderRepository.SelectedOrder.SelectedSite = selectedSite;
+                OrderRepository.SelectedOrder.SelectedSite = result;
                 OrderRepository.SelectedOrder.SelectedSite.IsSelected = false;
             }
             // Returns to this screen whether or not a site was chosen.

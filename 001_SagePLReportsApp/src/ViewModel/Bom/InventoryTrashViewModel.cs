@@ -316,8 +316,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
 
                 if (selectedTrsh != null)
                 {
-                    TrashItem selected = selectedTrsh;
-                    SelectedTrash = selected;
+                    SelectedTrash = selectedTrsh;
                     GetSelectedTrashDetails();
                 }
 

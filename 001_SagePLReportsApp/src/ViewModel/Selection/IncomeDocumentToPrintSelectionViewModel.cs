@@ -163,8 +163,7 @@ namespace Sage.PL.Reports.App.ViewModel.Selection
 				// are dropped.
 				CollectionData = CollectionData.Where(c => c.QtyAfterCorrection == null || c.QtyAfterCorrection > 0).ToObservableCollection();
 
-				var modifiedCollection = CollectionData.ToObservableCollection();
-				ViewList.Source = modifiedCollection;
+				ViewList.Source = CollectionData.ToObservableCollection();
 				CurrentPage = 1;
 				ItemPerPage = 14;
 				TotalPages = CalculateTotalPages(CollectionData.Count());
