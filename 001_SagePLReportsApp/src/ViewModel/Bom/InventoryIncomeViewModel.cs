@@ -13,6 +13,7 @@ using Sage.PL.Reports.Model.Settings;
 using Sage.PL.Reports.Model.Template;
 using Sage.PL.Reports.Model.User;
 using Sage.PL.Reports.Model.Utils;
+using Sage.PL.Reports.Model.Utils.Enum;
 using Sage.PL.Reports.Model.WorkerPermissions;
 using Sage.PL.Manufacturing.Module;
 using Sage.PL.Reports.Services.Interfaces;
@@ -236,7 +237,7 @@ namespace Sage.PL.Reports.App.ViewModel.Bom
                     // empty or null sum counts as 0.
                     var qty = context.InventoryDocuments.Where(c =>
                             c.OrderID == OrderRepository.SelectedOrder.ID &&
-                            c.StockDocKind == StockDocKind.InventoryReceipt && c.Status == 100)
+                            c.StockDocKind == StockDocKind.InventoryReceipt && c.Status == (int)InventoryDocumentStatus.Approved)
                         .Sum(c => c.QTY).GetValueOrDefault();
                     // Blocks receipt once produced plus already received quantity reaches or
                     // exceeds the planned quantity.
